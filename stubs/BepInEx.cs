@@ -67,9 +67,10 @@ namespace BepInEx.Configuration
 
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
         {
-            if (!entries.TryGetValue(section + "." + key, out object entry))
+            string id = section + "." + key;
+            if (!entries.TryGetValue(id, out object entry))
             {
-                entries[section + "." + key] = entry = new ConfigEntry<T> { Value = defaultValue };
+                entries[id] = entry = new ConfigEntry<T> { Value = defaultValue };
             }
             return (ConfigEntry<T>)entry;
         }
